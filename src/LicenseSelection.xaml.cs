@@ -22,9 +22,9 @@ namespace Brimerel.Exactive.Licensing.Ui
 		private List<ToggleButton> m_buttons = new List<ToggleButton>();
 
 		/// <summary>
-		/// Collects every role and option button in the logical tree except None and All, which
-		/// carry no granted name. Recursion stops at buttons, so nested content inside a button is
-		/// not searched.
+		/// Collects every role and option button in the logical tree except All, whose visibility
+		/// is set on its own. None is kept so that PossibleSelections can hide it. Recursion stops
+		/// at buttons, so nested content inside a button is not searched.
 		/// </summary>
 		private void FindButtons(FrameworkElement fe)
 		{
@@ -35,7 +35,7 @@ namespace Brimerel.Exactive.Licensing.Ui
 				var cb = child as CheckBox;
 				if (rb != null || cb != null)
 				{
-					if (rb != RadioButtonAll && rb != RadioButtonNone)
+					if (rb != RadioButtonAll)
 					{
 						m_buttons.Add(child as ToggleButton);
 					}

@@ -238,7 +238,6 @@ namespace Brimerel.Exactive.Licensing.Ui
 				foreach (var button in new RadioButton[] {
 					RadioButtonLeveraged,
 					RadioButtonService,
-					RadioButtonService,
 					RadioButtonSupport,
 					RadioButtonFactory,
 					RadioButtonDeveloper})
